@@ -81,6 +81,7 @@ namespace Obsaro.FPGAProgrammer
 
             dgvBoards.CellClick += dgvBoards_CellClick;
             dgvBoards.KeyUp += dgvBoards_KeyUp;
+            dgvBoards.SelectionChanged += dgvBoards_SelectionChanged;
             comboComPort.DropDown += comboComPort_DropDown;
             txtIPAddr.KeyDown += txtIPAddr_KeyDown;
 

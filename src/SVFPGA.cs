@@ -397,7 +397,7 @@ namespace Obsaro.FPGAProgrammer
           case SVFCommand.SVFCmd.STATUS:
             // Progress and ID verification are only reported after an EraseDone status.
             // ParseSVFFile and LoadMCS both insert one, so a whole played file reports progress.
-            if (((STATUS)cmd).Status == SVFCommand.STATUSType.EraseDone)
+            if (((STATUS)cmd).Status == STATUS.StatusEnum.EraseDone)
               verifyid = true;
             break;
           case SVFCommand.SVFCmd.ENDDR:
