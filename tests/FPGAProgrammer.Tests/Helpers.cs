@@ -35,7 +35,11 @@ namespace FPGAProgrammer.Tests
 
         public F6FPGAProgrammer.SlotInfo Scanned(string name)
         {
-            if (Prog.BoardsPresent.Count == 0) Prog.ScanBoards();
+            if (Prog.BoardsPresent.Count == 0)
+            {
+                Prog.ScanBoards();
+                Inst.Events.Clear();
+            }
             return Prog.BoardsPresent.Single(a => a.BPI.Name == name);
         }
 
