@@ -17,6 +17,8 @@ namespace Obsaro.FPGAProgrammer
             this.Load += new EventHandler(ProgForm_Load);
             this.Text = txt;
             this.KeyUp += new KeyEventHandler(ProgForm_KeyUp);
+            // Escape reaches the form even while the status box holds the focus.
+            this.KeyPreview = true;
             this.FormClosing += new FormClosingEventHandler(ProgForm_FormClosing);
             this.parent = par;
             this.bw = bworker;
