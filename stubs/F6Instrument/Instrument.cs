@@ -493,12 +493,14 @@ namespace Obsaro.FPGAProgrammer.Stubs
         {
             if (args.Length == 0)
             {
-                Console.WriteLine("F6Instrument <ip-address | serial-device> [--cpu-fpga-rev N] [--sv1]");
+                Console.WriteLine("F6Instrument <ip-address | serial-device> [--cpu-fpga-rev N] [--cpu-type N] [--sv1]");
                 return;
             }
             Instrument inst = new Instrument(args.Contains("--sv1"));
             int i = Array.IndexOf(args, "--cpu-fpga-rev");
             if (i >= 0) inst.CpuFpgaRev = ushort.Parse(args[i + 1]);
+            i = Array.IndexOf(args, "--cpu-type");
+            if (i >= 0) inst.CpuType = ushort.Parse(args[i + 1]);
             IPAddress addr;
             if (IPAddress.TryParse(args[0], out addr))
             {
