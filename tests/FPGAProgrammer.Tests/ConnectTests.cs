@@ -24,6 +24,18 @@ namespace FPGAProgrammer.Tests
         }
 
         [Fact]
+        public void DebugScanListsEverySlotAsNotDetected()
+        {
+            using (Rig rig = new Rig())
+            {
+                rig.Prog.ScanBoards(true);
+                Assert.Equal(new[] { "Sampled Value", "Sampled Value V2" }.Concat(Enumerable.Range(1, 11).Select(a => "Slot " + a)),
+                    rig.Prog.BoardsPresent.Select(a => a.BPI.Name));
+                Assert.DoesNotContain(rig.Prog.BoardsPresent, a => a.Detected);
+            }
+        }
+
+        [Fact]
         public void ConnectOverSerialScansThroughAPty()
         {
             string dir = Path.GetDirectoryName(Files.Temp("x")), prog = Path.Combine(dir, "prog"), inst = Path.Combine(dir, "inst");
@@ -42,6 +54,39 @@ namespace FPGAProgrammer.Tests
             finally
             {
                 socat.Kill();
+            }
+        }
+
+        [Fact]
+        public void ProtocolFaultsThrowTheirMessages()
+        {
+            using (Rig rig = new Rig())
+            {
+                F6XComm f6 = new F6XComm(F6XComm.F6XCommMethod.UDP, rig.Address, false);
+                // No board's EEPROM sits at this address, so the instrument sets its error flag
+                Assert.Equal(Obsaro.FPGAProgrammer.LocalizedStrings.SR.FPGAProg_ErrorFlagSet, Assert.ThrowsAny<Exception>(() => f6.EEPROMReadString(0x1234_5678, 3, 12)).Message);
+                f6.SetIgnoreSystemError(true);
+                Assert.Equal("", f6.EEPROMReadString(0x1234_5678, 3, 12));
+                f6.Close();
+            }
+            // A responder whose first reply fails its checksum and whose second answers another opcode
+            using (UdpClient bad = new UdpClient(new IPEndPoint(IPAddress.Parse("127.0.0.3"), F6XComm.UDPPort)))
+            {
+                new Thread(() =>
+                {
+                    for (int n = 0; n < 2; n++)
+                    {
+                        IPEndPoint from = null;
+                        byte[] req = bad.Receive(ref from);
+                        byte[] reply = F6XLink.Frame((ushort)(BitConverter.ToUInt16(req, 0) + n), 0, new byte[4]);
+                        reply[reply.Length - 1] += (byte)(1 - n);
+                        bad.Send(reply, reply.Length, from);
+                    }
+                }) { IsBackground = true }.Start();
+                F6XComm f6 = new F6XComm(F6XComm.F6XCommMethod.UDP, "127.0.0.3", false);
+                Assert.Equal(Obsaro.FPGAProgrammer.LocalizedStrings.SR.FPGAProg_ChecksumMismatch, Assert.ThrowsAny<Exception>(() => f6.RegRead(0xC000_00B0, 2)).Message);
+                Assert.Equal(Obsaro.FPGAProgrammer.LocalizedStrings.SR.FPGAProg_InvalidOpcode, Assert.ThrowsAny<Exception>(() => f6.RegRead(0xC000_00B0, 2)).Message);
+                f6.Close();
             }
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -63,6 +64,23 @@ namespace FPGAProgrammer.Tests
                 Find<CheckBox>(form, "chkAdvanced").Checked = false;
                 Assert.False(Find<GroupBox>(form, "groupDGV").Visible);
                 Assert.InRange(form.Height, height - 20, height);
+            }
+        }
+
+        [Fact]
+        public void FileSelectDialogPreselectsTheSlotsImageAndGivesTheChoice()
+        {
+            List<string> images = new List<string> { "06A-0229-01.jed", "06A-0226-01.jed", "bootstrap.svf" };
+            using (Form parent = new Form())
+            using (FileSelectForm chosen = new FileSelectForm(parent, images, F6FPGAProgrammer.FindBoardsBySlot(5)))
+            using (FileSelectForm closed = new FileSelectForm(parent, images, F6FPGAProgrammer.FindBoardsBySlot(5)))
+            {
+                chosen.Show();
+                Find<Button>(chosen, "btnSelect").PerformClick();
+                Assert.Equal("06A-0226-01.jed", chosen.Selected);
+                closed.Show();
+                closed.Close();
+                Assert.Null(closed.Selected);
             }
         }
 
