@@ -259,9 +259,9 @@ namespace Obsaro.FPGAProgrammer
 
         /// <summary>
         /// Chooses a programming file for one grid row, or with row -1 applies a package to every
-        /// row. Returns false when the dialog is cancelled, no matching image is found, or nothing
-        /// needs updating. forceupdate selects every matching board, even one whose revision is
-        /// already current or newer.
+        /// row. Returns false when the dialog is cancelled, no matching image is found, row -1 is
+        /// given a file that is not a package, or nothing needs updating. forceupdate selects every
+        /// matching board, even one whose revision is already current or newer.
         /// </summary>
         private Boolean SelectFile(Int32 row,Boolean forceupdate = true)
         {
@@ -359,9 +359,10 @@ namespace Obsaro.FPGAProgrammer
                             ext = ".jed";
                         }
 
-                        // Rows with no matching image are cleared, so a previous package's
-                        // selection does not carry over.
-                        row2.Cells[1].Value = "";
+                        // Rows with no matching image are cleared back to the board's revision, so a
+                        // previous package's selection does not carry over.
+                        row2.Cells[1].Value = si.Detected ? si.FPGARev.ToString() : SR.FPGAProg_NA;
+                        row2.Cells[2].Value = "";
                         // No "default" selections if the file doesn't have any matching programming information.
                         if (programmings.Any(a => String.Compare(a.Item1, si.BPI.ProgPN + ext, true) == 0))
                         {
@@ -394,7 +395,12 @@ namespace Obsaro.FPGAProgrammer
             else
             {
                 // A file that is not a package is used as it stands, with no revision shown and no
-                // check against the board.
+                // check against the board. Load Package (row -1) takes packages only.
+                if (row == -1)
+                {
+                    MessageBox.Show(SR.FPGAProg_NotAFPGAFile(ofd.FileName), SR.FPGAProg_Error, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    return false;
+                }
                 si = (F6FPGAProgrammer.SlotInfo)dgvBoards.Rows[row].Tag;
                 if (!si.Detected)
                 {
@@ -1043,6 +1049,12 @@ namespace Obsaro.FPGAProgrammer
         /// </summary>
         private void tsRecoverCPU_Click(Object sender, EventArgs e)
         {
+            // An earlier connection is closed before the new one is made.
+            if (f6prog != null)
+            {
+                f6prog.Close();
+                f6prog = null;
+            }
             try
             {
                 if (rdioEthernet.Checked)

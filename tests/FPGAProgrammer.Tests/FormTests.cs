@@ -24,6 +24,50 @@ namespace FPGAProgrammer.Tests
             typeof(Control).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new object[] { new KeyEventArgs(key) });
         }
 
+        /// <summary>
+        /// Presses Load Package and answers its dialogs: the file dialog with the file, each message
+        /// box with its button
+        /// </summary>
+        /// <returns>The message boxes' captions</returns>
+        static List<string> LoadPackage(Form form, string file)
+        {
+            List<string> captions = new List<string>();
+            using (Timer timer = new Timer { Interval = 100 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(a => a.Modal && a.Visible).ToList())
+                    {
+                        List<Control> controls = All(dialog).ToList();
+                        ComboBox name = controls.OfType<ComboBox>().FirstOrDefault(a => a.DropDownStyle == ComboBoxStyle.DropDown);
+                        if (name != null)
+                        {
+                            name.Text = file;
+                            controls.OfType<Button>().First(a => a.Text.Replace("&", "") == "Open").PerformClick();
+                        }
+                        else
+                        {
+                            captions.Add(dialog.Text);
+                            controls.OfType<Button>().First().PerformClick();
+                        }
+                    }
+                };
+                timer.Start();
+                Find<Button>(form, "btnLoadPackage").PerformClick();
+            }
+            return captions;
+        }
+
+        static IEnumerable<Control> All(Control c)
+        {
+            return c.Controls.Cast<Control>().SelectMany(a => new[] { a }.Concat(All(a)));
+        }
+
+        static string[] Grid(Form form)
+        {
+            return Find<DataGridView>(form, "dgvBoards").Rows.Cast<DataGridViewRow>().Select(a => a.Cells[1].Value + " " + a.Cells[2].Value).ToArray();
+        }
+
         [Fact]
         public void MainWindowOpensWithItsTextsAndVersion()
         {
@@ -81,6 +125,31 @@ namespace FPGAProgrammer.Tests
                 closed.Show();
                 closed.Close();
                 Assert.Null(closed.Selected);
+            }
+        }
+
+        [Fact]
+        public void LoadPackageSelectsNewerImagesAndClearsTheRest()
+        {
+            string pkgA = Files.Package(Tuple.Create("06A-0229-01.jed", "9", ""), Tuple.Create("06A-0228-01.jed", "9", ""));
+            string pkgB = Files.Package(Tuple.Create("06A-0226-01.jed", "9", ""));
+            string jed = Files.Write("slot.jed", "");
+            using (Rig rig = new Rig())
+            using (FPGAProgrammerForm form = new FPGAProgrammerForm())
+            {
+                form.Show();
+                Find<TextBox>(form, "txtIPAddr").Text = rig.Address;
+                Find<Button>(form, "btnConnect").PerformClick();
+
+                Assert.Empty(LoadPackage(form, pkgA));
+                Assert.Equal(new[] { "5 ", "4 (9) " + pkgA, "7 (9) " + pkgA, "5 ", "2.3 " }, Grid(form));
+                Assert.True(Find<Button>(form, "btnProg").Enabled);
+                // A second package replaces the first: rows it has no image for are cleared
+                Assert.Empty(LoadPackage(form, pkgB));
+                Assert.Equal(new[] { "5 ", "4 ", "7 ", "5 (9) " + pkgB, "2.3 " }, Grid(form));
+                // Load Package takes packages only
+                Assert.Equal(new[] { "Error" }, LoadPackage(form, jed));
+                Assert.Equal(new[] { "5 ", "4 ", "7 ", "5 (9) " + pkgB, "2.3 " }, Grid(form));
             }
         }
 
