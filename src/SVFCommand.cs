@@ -135,13 +135,13 @@ namespace Obsaro.FPGAProgrammer
             : base(cmd)
         {
             // Only the number is read; any unit token after it is ignored, and ToString always
-            // shows HZ.
-            this.Frequency = double.Parse(args[1]);
+            // shows HZ. SVF numbers use a decimal point whatever the culture.
+            this.Frequency = double.Parse(args[1], CultureInfo.InvariantCulture);
         }
 
         public override string ToString()
         {
-            return Cmd.ToString() + " " + Frequency.ToString() + " HZ";
+            return Cmd.ToString() + " " + Frequency.ToString(CultureInfo.InvariantCulture) + " HZ";
         }
     }
 
@@ -154,14 +154,14 @@ namespace Obsaro.FPGAProgrammer
         public RUNTEST(SVFCmd cmd, string[] args)
             : base(cmd)
         {
-            Duration = double.Parse(args[1]);
+            Duration = double.Parse(args[1], CultureInfo.InvariantCulture);
             // The unit token must be exactly TCK or SEC; tokens after it are not read.
             Unit = (DurationUnit)Enum.Parse(typeof(DurationUnit), args[2]);
         }
 
         public override string ToString()
         {
-            return Cmd.ToString() + " " + Duration.ToString() + " " + Unit.ToString();
+            return Cmd.ToString() + " " + Duration.ToString(CultureInfo.InvariantCulture) + " " + Unit.ToString();
         }
 
     }
@@ -227,11 +227,13 @@ namespace Obsaro.FPGAProgrammer
         }
 
         /// <summary>
-        /// Hex digits are read in pairs from the left, e.g. "(0A1F)" gives { 0x0A, 0x1F }.
+        /// Hex digits are read in pairs from the left, e.g. "(0A1F)" gives { 0x0A, 0x1F }. An odd
+        /// count gets a leading zero, so "(A1F)" gives the same.
         /// </summary>
         byte[] GetData(string str)
         {
             str = str.Trim('(', ')');
+            str = str.PadLeft(str.Length + str.Length % 2, '0');
             byte[] ret = new byte[str.Length / 2];
             for (int i = 0; i < ret.Length; i++)
                 ret[i] = byte.Parse(str.Substring(i * 2, 2), NumberStyles.HexNumber);

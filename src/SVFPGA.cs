@@ -32,7 +32,7 @@ namespace Obsaro.FPGAProgrammer
     {
       StreamReader sr = new StreamReader(fn);
       cmdstream = ParseSVFFile(sr);
-
+      checkir = false;
     }
 
     /// <summary>
@@ -42,13 +42,13 @@ namespace Obsaro.FPGAProgrammer
     public void LoadSVF(StreamReader sr)
     {
      cmdstream = ParseSVFFile(sr);
-
+     checkir = false;
     }
 
     public void LoadMCS(String fn)
     {
-      StreamReader sr = new StreamReader(fn);
-      LoadMCS(sr);
+      using (StreamReader sr = new StreamReader(fn))
+        LoadMCS(sr);
     }
 
     public void LoadMCS(StreamReader sr)
@@ -67,7 +67,7 @@ namespace Obsaro.FPGAProgrammer
       cmdstream.AddRange(FinishProg());
       cmdstream.AddRange(SetProgEnable(false));
       // IR shifts in MCS-built streams are retried until the device reports the status bit; see
-      // the loop in PlayCommands.
+      // the loop in PlayCommands. LoadSVF clears it again.
       checkir = true;
     }
 
@@ -175,8 +175,9 @@ namespace Obsaro.FPGAProgrammer
           str = sr.ReadLine();
           linecnt++;
 
-          // A comment line is dropped whole. Text after a command on the same line is kept.
-          if (!str.StartsWith("//"))
+          // A comment line, "//" or "!", is dropped whole. Text after a command on the same line is
+          // kept.
+          if (!str.StartsWith("//") && !str.StartsWith("!"))
             fullstr += str.Trim(new char[] { ' ' });
         }
 
@@ -898,8 +899,8 @@ namespace Obsaro.FPGAProgrammer
 
     public void WriteMCS_SV2(string filename)
     {
-      StreamReader sr = new StreamReader(filename);
-      WriteMCS_SV2(sr);
+      using (StreamReader sr = new StreamReader(filename))
+        WriteMCS_SV2(sr);
     }
 
     public void WriteMCS_SV2(StreamReader sr)

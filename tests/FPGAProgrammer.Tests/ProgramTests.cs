@@ -69,7 +69,7 @@ namespace FPGAProgrammer.Tests
             string svf = Files.Write("sv1.svf",
                 "// read the chain's IDs\nSTATE RESET;\nSTATE IDLE;\n" +
                 "SDR 64 TDI (0000000000000000) TDO (0505709345059093) MASK (0FFFFFFF0FFFFFFF);\n" +
-                "SIR 26 TDI (03FFFFFF);\nSDR 2 TDI (03);\n");
+                "! both in bypass\nSIR 26 TDI (03FFFFFF);\nSDR 2 TDI (03);\n");
             using (Rig rig = new Rig(sv1: true))
             {
                 Assert.Null(rig.Program(rig.Scanned("Sampled Value"), svf));

@@ -1,6 +1,8 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Obsaro.FPGAProgrammer;
 using Obsaro.FPGAProgrammer.LocalizedStrings;
 using Xunit;
@@ -25,6 +27,10 @@ namespace FPGAProgrammer.Tests
             sv.LoadSVF(dump);
             sv.DumpToSVF(again);
             Assert.Equal(new[] { "STATUS EraseDone;" }.Concat(lines), File.ReadAllLines(again));
+            // An SVF loaded after an MCS plays without the MCS stream's IR status check
+            sv.LoadMCS(mcs);
+            sv.LoadSVF(Files.Write("plain.svf", "SIR 8 TDI (e8);\n"));
+            sv.Play();
         }
 
         [Fact]
@@ -49,6 +55,19 @@ namespace FPGAProgrammer.Tests
             Assert.Equal("TRST ON", SVFCommand.ParseLine("TRST on;").ToString());
             Assert.Equal(SR.FPGAProg_UnhandledSVFDirective("42"), Assert.ThrowsAny<Exception>(() => SVFCommand.ParseLine("42 0")).Message);
             Assert.ThrowsAny<ArgumentException>(() => SVFCommand.ParseLine("PIO (HLZ)"));
+            // Leading zeros may be left out of a hex value
+            Assert.Equal("SIR 10 TDI (03ff)", SVFCommand.ParseLine("SIR 10 TDI (3ff)").ToString());
+            // Numbers use a decimal point whatever the culture
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(new[] { "RUNTEST 0.5 SEC", "FREQUENCY 1500000 HZ" }, SVFCommand.ParseLines("RUNTEST 0.5 SEC", "FREQUENCY 1.5E6 HZ").Select(a => a.ToString()));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
     }
 }
