@@ -180,9 +180,9 @@ namespace Obsaro.FPGAProgrammer
             Chassis |= 0x20000;  //F6500 can't report CPU, but it's there...  Sim Shim...
 
             ushort[] CPUVer = f6.GetFWVer();
-            // Rejects firmware only when all three version parts are low, e.g. 5.5.0; 5.6.0 or
-            // 6.0.0 pass.
-            if (CPUVer[0] <= 5 && CPUVer[1] <= 5 && CPUVer[2] < 1)
+            // Rejects firmware older than 5.5.1, compared part by part from the major version, so
+            // 5.5.0 and 4.9.9 are rejected while 5.5.1, 5.6.0 or 6.0.0 pass.
+            if (CPUVer[0] < 5 || (CPUVer[0] == 5 && (CPUVer[1] < 5 || (CPUVer[1] == 5 && CPUVer[2] < 1))))
                 throw new Exception(LocalizedStrings.SR.FPGAProg_NoFPGAFieldUpdatingFirmware);
 
             eeprom.PartNo = GetBoardPN(0xF001_0D70);
@@ -343,6 +343,8 @@ namespace Obsaro.FPGAProgrammer
             List<Tuple<string, int>> temp = new List<Tuple<string, int>>();
 
             ms = new MemoryStream(zip.GetFile("manifest.xml"));
+            // The manifest is held in memory, so the archive is closed before it is read.
+            zip.Close();
             xml.Load(ms);
 
             foreach (XmlNode node in xml["Files"].ChildNodes)
@@ -364,7 +366,6 @@ namespace Obsaro.FPGAProgrammer
             }
 
             ms.Close();
-            zip.Close();
 
             return temp;
         }
@@ -953,6 +954,7 @@ namespace Obsaro.FPGAProgrammer
             }
             catch
             {
+                zr.Close();
                 throw new Exception(LocalizedStrings.SR.FPGAProg_ConfigFileError);
             }
 
@@ -983,6 +985,7 @@ namespace Obsaro.FPGAProgrammer
             }
             catch
             {
+                zr.Close();
                 throw new Exception(LocalizedStrings.SR.FPGAProg_JEDECFileError);
             }
 
@@ -997,7 +1000,8 @@ namespace Obsaro.FPGAProgrammer
         /// <returns>JEDEC file</returns>
         JEDECFile ParseJEDEC(string fn)
         {
-            return ParseJEDECStream(new StreamReader(fn));
+            using (StreamReader sr = new StreamReader(fn))
+                return ParseJEDECStream(sr);
         }
 
         /// <summary>
