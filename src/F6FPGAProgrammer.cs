@@ -180,9 +180,9 @@ namespace Obsaro.FPGAProgrammer
             Chassis |= 0x20000;  //F6500 can't report CPU, but it's there...  Sim Shim...
 
             ushort[] CPUVer = f6.GetFWVer();
-            // Rejects firmware older than 5.5.1, compared part by part from the major version, so
-            // 5.5.0 and 4.9.9 are rejected while 5.5.1, 5.6.0 or 6.0.0 pass.
-            if (CPUVer[0] < 5 || (CPUVer[0] == 5 && (CPUVer[1] < 5 || (CPUVer[1] == 5 && CPUVer[2] < 1))))
+            // Rejects firmware older than 5.5.1, so 5.5.0 and 4.9.9 are rejected while 5.5.1, 5.6.0
+            // or 6.0.0 pass.
+            if (new Version(CPUVer[0], CPUVer[1], CPUVer[2]) < new Version(5, 5, 1))
                 throw new Exception(LocalizedStrings.SR.FPGAProg_NoFPGAFieldUpdatingFirmware);
 
             eeprom.PartNo = GetBoardPN(0xF001_0D70);
