@@ -470,11 +470,11 @@ namespace Obsaro.FPGAProgrammer
                 {
                     r1 = 0;
                     for (cnt = rev1.Length - 1; cnt >= 0; cnt--)
-                        r1 += (uint)((char.ToUpper(rev1[cnt]) - 65 + 1) * Math.Pow(26, rev1.Length - 1 - cnt));
+                        r1 += (uint)((char.ToUpper(rev1[cnt]) - 'A' + 1) * Math.Pow(26, rev1.Length - 1 - cnt));
 
                     r2 = 0;
                     for (cnt = rev2.Length - 1; cnt >= 0; cnt--)
-                        r2 += (uint)((char.ToUpper(rev2[cnt]) - 65 + 1) * Math.Pow(26, rev2.Length - 1 - cnt));
+                        r2 += (uint)((char.ToUpper(rev2[cnt]) - 'A' + 1) * Math.Pow(26, rev2.Length - 1 - cnt));
                 }
             }
             if (r1 > r2) return 1;
@@ -522,7 +522,7 @@ namespace Obsaro.FPGAProgrammer
         {
             // The CPU board is reached through the CPU programming port without bit realignment;
             // other boards use the slot port with realignment.
-            if (Board.Address == 0xC000_0000)
+            if (Board.Address == cpubase)
             {
                 spiiface = new SPIIface(f6.WriteCPUProgPort);
                 bitshift = false;
@@ -572,7 +572,7 @@ namespace Obsaro.FPGAProgrammer
                 return 0;
             }
             
-            if (Board.Address != 0xC000_0000)
+            if (Board.Address != cpubase)
             {
                 EndProgMode();
                 if (ClearProgBit)
@@ -721,7 +721,7 @@ namespace Obsaro.FPGAProgrammer
                 }
             }
 
-            if (bpi.Address == 0xC000_0000)
+            if (bpi.Address == cpubase)
             {
                 spiiface = new SPIIface(f6.WriteCPUProgPort);
                 bitshift = false;
@@ -760,7 +760,7 @@ namespace Obsaro.FPGAProgrammer
             ProgramFPGA(bpi.SlotAddress, jedec, true, progbit, bw);
 
 
-            if (bpi.Address != 0xC000_0000)
+            if (bpi.Address != cpubase)
             {
                 EndProgMode();
                 f6.RegWrite(bpi.Address + 0x100, 0xFF, 2, F6XComm.RegWriteType.WRITE);
@@ -1332,8 +1332,8 @@ namespace Obsaro.FPGAProgrammer
         /// </summary>
         public static BoardProgInfo[] BoardAddress = new BoardProgInfo[]
         {
-            new BoardProgInfo("CPU", 0xC000_0000, 2, "04X-0955-01", "1", "06A-0177-01", 3, 0, SVBoardType.NA),
-            new BoardProgInfo("CPU", 0xC000_0000, 2, "04X-1204-01", "1", "06A-0177-01", 3, 0, SVBoardType.NA),
+            new BoardProgInfo("CPU", cpubase, 2, "04X-0955-01", "1", "06A-0177-01", 3, 0, SVBoardType.NA),
+            new BoardProgInfo("CPU", cpubase, 2, "04X-1204-01", "1", "06A-0177-01", 3, 0, SVBoardType.NA),
             new BoardProgInfo("Logic I/O", 0x3800_8400, 0, "04S-0820-01", "F", "06A-0229-01", 1, 0x2, SVBoardType.NA),
             new BoardProgInfo("Power Supply", 0x3800_8C00, 10, "04S-0794-01", "T", "06A-0228-01", 11, 0x1, SVBoardType.NA),
             new BoardProgInfo("Analog I/O", 0x3800_8800, 3, "04X-1035-01", "B", "06A-0227-01", 4, 0x4, SVBoardType.NA),
