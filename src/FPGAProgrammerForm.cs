@@ -286,7 +286,7 @@ namespace Obsaro.FPGAProgrammer
 
                 String ext;
                 // Sampled-value boards take ".mcs" images; all other boards take ".jed".
-                if (si.BPI.SVBoard != 0)
+                if (si.BPI.SVBoard != F6FPGAProgrammer.SVBoardType.NA)
                 {
                     ext = ".mcs";
                 }
@@ -334,7 +334,7 @@ namespace Obsaro.FPGAProgrammer
                         }
                         // Shown as "current (package)", for example "5 (7)"; pressing Delete later
                         // cuts it back to the first word.
-                        dgvBoards[1, row].Value = (si.Detected ? si.FPGARev.ToString() : SR.FPGAProg_NA) + " (" 
+                        dgvBoards[1, row].Value = (si.Detected ? si.FPGARev : SR.FPGAProg_NA) + " (" 
                             + RevToString(si, programmings.Single(a => String.Compare(a.Item1, si.BPI.ProgPN + ext, true) == 0).Item2) + ")";
                     }
                     else
@@ -350,7 +350,7 @@ namespace Obsaro.FPGAProgrammer
                     {
                         si = (F6FPGAProgrammer.SlotInfo)row2.Tag;
 
-                        if (si.BPI.SVBoard != 0)
+                        if (si.BPI.SVBoard != F6FPGAProgrammer.SVBoardType.NA)
                         {
                             ext = ".mcs";
                         }
@@ -361,7 +361,7 @@ namespace Obsaro.FPGAProgrammer
 
                         // Rows with no matching image are cleared back to the board's revision, so a
                         // previous package's selection does not carry over.
-                        row2.Cells[1].Value = si.Detected ? si.FPGARev.ToString() : SR.FPGAProg_NA;
+                        row2.Cells[1].Value = si.Detected ? si.FPGARev : SR.FPGAProg_NA;
                         row2.Cells[2].Value = "";
                         // No "default" selections if the file doesn't have any matching programming information.
                         if (programmings.Any(a => String.Compare(a.Item1, si.BPI.ProgPN + ext, true) == 0))
@@ -371,7 +371,7 @@ namespace Obsaro.FPGAProgrammer
                             if (programmings.Single(a => String.Compare(a.Item1, si.BPI.ProgPN + ext, true) == 0).Item2 > si.FPGARevVal || forceupdate)
                             {
                                 someFileSelected = true;
-                                row2.Cells[1].Value = (si.Detected ? si.FPGARev.ToString() : SR.FPGAProg_NA) + " (" 
+                                row2.Cells[1].Value = (si.Detected ? si.FPGARev : SR.FPGAProg_NA) + " (" 
                                     + RevToString(si, programmings.Single(a => String.Compare(a.Item1, si.BPI.ProgPN + ext, true) == 0).Item2) + ")";
                                 row2.Cells[2].Value = ofd.FileName;
                             }
@@ -916,10 +916,8 @@ namespace Obsaro.FPGAProgrammer
             dgvBoards.Rows.Clear();
 
             Int32 index;
-            foreach (F6FPGAProgrammer.SlotInfo bp in f6prog.BoardsPresent)
+            foreach (F6FPGAProgrammer.SlotInfo b in f6prog.BoardsPresent)
             {
-                F6FPGAProgrammer.SlotInfo b = bp;
-
                 //default "Not Detected" and gray
                 if (!b.Detected)
                 {
@@ -940,7 +938,7 @@ namespace Obsaro.FPGAProgrammer
                 {
                     index = dgvBoards.Rows.Add(
                         b.BPI.Name,
-                        b.FPGARev.ToString(),
+                        b.FPGARev,
                         "",
                         SR.FPGAProg_SelectEllipse,
                         SR.FPGAProg_Program);
@@ -958,7 +956,7 @@ namespace Obsaro.FPGAProgrammer
         {
             String nfloc = "";
             Boolean sv = false;
-            if ((Int32)dgvBoards.Rows.Count == 0)
+            if (dgvBoards.Rows.Count == 0)
             {
                 return;
             }
