@@ -136,7 +136,7 @@ namespace Obsaro.FPGAProgrammer
 
       // The device nearest TDO is read first, so the list is reversed to give chain order from the
       // TDI end.
-      return devlist.Reverse<UInt32>().ToArray<UInt32>();
+      return devlist.Reverse<UInt32>().ToArray();
     }
 
     private UInt16[] FromHex(String str)
@@ -378,13 +378,13 @@ namespace Obsaro.FPGAProgrammer
       double freq = 1000000;
       SHIFTCMD lastcmd;
       UInt32 sirdrcnt = 0;
-      UInt32 curcnt;
+      UInt32 totalcnt;
       bool verifyid = false;
 
       // Total number of SIR and SDR bits in the stream, used as the denominator for progress.
       // Header and trailer bits count toward sirdrcnt only when updateprogress is set, which is
       // never the case for them.
-      curcnt = (UInt32)cmds.Where(a => a is SHIFTCMD).Cast<SHIFTCMD>().Sum(a => (long)((a.Cmd == SVFCommand.SVFCmd.SDR || a.Cmd == SVFCommand.SVFCmd.SIR) ? a.Length : 0));
+      totalcnt = (UInt32)cmds.Where(a => a is SHIFTCMD).Cast<SHIFTCMD>().Sum(a => (long)((a.Cmd == SVFCommand.SVFCmd.SDR || a.Cmd == SVFCommand.SVFCmd.SIR) ? a.Length : 0));
 
       if (bw != null)
         bw.ReportProgress(-1);
@@ -450,7 +450,7 @@ namespace Obsaro.FPGAProgrammer
 
             // The count is saved so that a repeated IR shift does not count its bits twice toward
             // progress.
-            UInt32 curcnttmp = sirdrcnt;
+            UInt32 savedcnt = sirdrcnt;
             for (; ; )
             {
               SIRState();
@@ -460,22 +460,22 @@ namespace Obsaro.FPGAProgrammer
               // middle of the chain. Only the first and last pieces open and close the shift
               // state.
               if ((tir == null || tir.Length == 0) && (hir == null || hir.Length == 0))
-                readdata = ShiftData(lastcmd, ShiftSeq.StartEnd, ref sirdrcnt, curcnt, verifyid);
+                readdata = ShiftData(lastcmd, ShiftSeq.StartEnd, ref sirdrcnt, totalcnt, verifyid);
               else if (tir == null || tir.Length == 0)
               {
-                ShiftData(hir, ShiftSeq.Start, ref sirdrcnt, curcnt, false);
-                readdata = ShiftData(lastcmd, ShiftSeq.End, ref sirdrcnt, curcnt, verifyid);
+                ShiftData(hir, ShiftSeq.Start, ref sirdrcnt, totalcnt, false);
+                readdata = ShiftData(lastcmd, ShiftSeq.End, ref sirdrcnt, totalcnt, verifyid);
               }
               else if (hir == null || hir.Length == 0)
               {
-                readdata = ShiftData(lastcmd, ShiftSeq.Start, ref sirdrcnt, curcnt, verifyid);
-                ShiftData(tir, ShiftSeq.End, ref sirdrcnt, curcnt, false);
+                readdata = ShiftData(lastcmd, ShiftSeq.Start, ref sirdrcnt, totalcnt, verifyid);
+                ShiftData(tir, ShiftSeq.End, ref sirdrcnt, totalcnt, false);
               }
               else
               {
-                ShiftData(hir, ShiftSeq.Start, ref sirdrcnt, curcnt, false);
-                readdata = ShiftData(lastcmd, ShiftSeq.Middle, ref sirdrcnt, curcnt, verifyid);
-                ShiftData(tir, ShiftSeq.End, ref sirdrcnt, curcnt, false);
+                ShiftData(hir, ShiftSeq.Start, ref sirdrcnt, totalcnt, false);
+                readdata = ShiftData(lastcmd, ShiftSeq.Middle, ref sirdrcnt, totalcnt, verifyid);
+                ShiftData(tir, ShiftSeq.End, ref sirdrcnt, totalcnt, false);
               }
 
               if (lastcmd.TDOdata != null)
@@ -506,7 +506,7 @@ namespace Obsaro.FPGAProgrammer
               if (!checkir || ((readdata[1] & 0x10) != 0x0))
                 break;
 
-              sirdrcnt = curcnttmp;
+              sirdrcnt = savedcnt;
 
             }
 
@@ -518,22 +518,22 @@ namespace Obsaro.FPGAProgrammer
 
             byte[] data;
             if ((tdr == null || tdr.Length == 0) && (hdr == null || hdr.Length == 0))
-              data = ShiftData(lastcmd, ShiftSeq.StartEnd, ref sirdrcnt, curcnt, verifyid);
+              data = ShiftData(lastcmd, ShiftSeq.StartEnd, ref sirdrcnt, totalcnt, verifyid);
             else if (tdr == null || tdr.Length == 0)
             {
-              ShiftData(hdr, ShiftSeq.Start, ref sirdrcnt, curcnt, false);
-              data = ShiftData(lastcmd, ShiftSeq.End, ref sirdrcnt, curcnt, verifyid);
+              ShiftData(hdr, ShiftSeq.Start, ref sirdrcnt, totalcnt, false);
+              data = ShiftData(lastcmd, ShiftSeq.End, ref sirdrcnt, totalcnt, verifyid);
             }
             else if (hdr == null || hdr.Length == 0)
             {
-              data = ShiftData(lastcmd, ShiftSeq.Start, ref sirdrcnt, curcnt, verifyid);
-              ShiftData(tdr, ShiftSeq.End, ref sirdrcnt, curcnt, false);
+              data = ShiftData(lastcmd, ShiftSeq.Start, ref sirdrcnt, totalcnt, verifyid);
+              ShiftData(tdr, ShiftSeq.End, ref sirdrcnt, totalcnt, false);
             }
             else
             {
-              ShiftData(hdr, ShiftSeq.Start, ref sirdrcnt, curcnt, false);
-              data = ShiftData(lastcmd, ShiftSeq.Middle, ref sirdrcnt, curcnt, verifyid);
-              ShiftData(tdr, ShiftSeq.End, ref sirdrcnt, curcnt, false);
+              ShiftData(hdr, ShiftSeq.Start, ref sirdrcnt, totalcnt, false);
+              data = ShiftData(lastcmd, ShiftSeq.Middle, ref sirdrcnt, totalcnt, verifyid);
+              ShiftData(tdr, ShiftSeq.End, ref sirdrcnt, totalcnt, false);
             }
 
             if (lastcmd.TDOdata != null)
